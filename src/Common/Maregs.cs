@@ -38,6 +38,7 @@ namespace Common
         IN_MKV2A = 0x315D,
         WARNING = 0x28A8,
         MKO_STATE = 0x31DA,
+        MKO_STATE2 = 0x3257, // 12887
         LO_VOLTAGE = 0x32D4,
         TOK_OTVETA = 0x28C7, 
         SREDNIY_TOK = 0x2944,

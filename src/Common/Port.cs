@@ -25,7 +25,7 @@ namespace Common
             var json = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText("Config.json"));
             return (bool) json["port"]["useConfig"]
                 ? new Port(1, (string) json["port"]["name"], false, (int) json["port"]["baudRade"],
-                    (string) json["port"]["Parity"], (int) json["port"]["dataBits"],
+                    (string) json["port"]["parity"], (int) json["port"]["dataBits"],
                     (int) json["port"]["stopBits"])
                 : null;
         }

@@ -163,7 +163,7 @@ namespace ControlLines
             {
                 return false;
             }
-            return false;
+            return true;
         }
 
         /// <summary>

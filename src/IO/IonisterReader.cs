@@ -272,6 +272,7 @@ namespace IO
             // 
             // listBox
             // 
+            this.listBox.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawVariable;
             this.listBox.FormattingEnabled = true;
             this.listBox.ItemHeight = 15;
             this.listBox.Location = new System.Drawing.Point(12, 13);
@@ -279,6 +280,8 @@ namespace IO
             this.listBox.Name = "listBox";
             this.listBox.Size = new System.Drawing.Size(299, 139);
             this.listBox.TabIndex = 7;
+            this.listBox.DrawItem += new System.Windows.Forms.DrawItemEventHandler(this.ListBox_DrawItem);
+            this.listBox.MeasureItem += new System.Windows.Forms.MeasureItemEventHandler(this.ListBox_MeasureItem);
             // 
             // button1
             // 

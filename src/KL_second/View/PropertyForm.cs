@@ -257,8 +257,8 @@ namespace KL_second.View
         #region AddIsWarning
         private void AddIsWarning(int position)
         {
-            var fire = _oneMa.GetFire();
-            // This row reads the same GetFire value as the "Пожар" row, under a different label.
+            var fire = _oneMa.GetWarningState();
+            // The warning table at 10408, read like the fire flags.
             var row = CreateRow("Внимание", Common.Fire.ToStr(fire, "Да", "Нет"), Common.Fire.GetColor(fire, true));
             AddRow(row, position);
         }

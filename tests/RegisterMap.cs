@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Common;
+using Modbus.Device;
+using Serilog;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace KL_second.Tests
+{
+    /// <summary>
+    /// In-memory master for the tests: serves a register map (absent registers read 0), records
+    /// every write, and throws the given exception for a read that touches a failing register.
+    /// </summary>
+    internal class RegisterMap : IModbusSerialMaster
+    {
+        public readonly Dictionary<ushort, ushort> Registers = new Dictionary<ushort, ushort>();
+        public readonly Dictionary<ushort, Exception> Failures = new Dictionary<ushort, Exception>();
+        /// <summary>
+        /// Each write as "register:VALUE,VALUE" in hex, e.g. "5222:0547,0000".
+        /// </summary>
+        public readonly List<string> Writes = new List<string>();
+
+        static RegisterMap()
+        {
+            Logger.MainLogger = new LoggerConfiguration().CreateLogger();
+        }
+
+        public RegisterMap Set(ushort register, ushort value)
+        {
+            Registers[register] = value;
+            return this;
+        }
+
+        /// <summary>
+        /// Sets the byte of one module in a table of two modules per register, low byte first.
+        /// </summary>
+        public RegisterMap SetByte(ushort table, int module, byte value)
+        {
+            var register = (ushort)(table + module / 2);
+            Registers.TryGetValue(register, out var old);
+            Registers[register] = module % 2 == 0 ? (ushort)(old & 0xFF00 | value) : (ushort)(old & 0x00FF | value << 8);
+            return this;
+        }
+
+        public ushort[] ReadHoldingRegisters(byte slaveAddress, ushort startAddress, ushort numberOfPoints)
+        {
+            var range = Enumerable.Range(startAddress, numberOfPoints).Select(r => (ushort)r).ToArray();
+            foreach (var register in range)
+                if (Failures.TryGetValue(register, out var failure))
+                    throw failure;
+            return range.Select(r => Registers.TryGetValue(r, out var value) ? value : (ushort)0).ToArray();
+        }
+
+        public void WriteMultipleRegisters(byte slaveAddress, ushort startAddress, ushort[] data)
+        {
+            Writes.Add(startAddress + ":" + string.Join(",", data.Select(d => d.ToString("X4"))));
+        }
+    }
+}
