@@ -270,8 +270,9 @@ namespace KL_second.Main_Window
                 AllMaState.MaGetOutState(address, mb)
             };
             // SetInOutStateDiffTypes needs the types and the in/out lists read above.
-            if (errors.Any(err => err != Error.NOERR))
-                return errors.First(err => err != Error.NOERR);
+            var error = errors.FirstOrDefault(err => err != Error.NOERR);
+            if (error != Error.NOERR)
+                return error;
             AllMaState.SetInOutStateDiffTypes(address, mb);
             errors = new[]
             {
