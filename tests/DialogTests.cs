@@ -1,6 +1,10 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Threading.Tasks;
 using System.Windows.Forms;
+using Common;
+using Serilog;
 using KL_second.MA;
 using KL_second.View;
 using Xunit;
@@ -38,23 +42,74 @@ namespace KL_second.Tests
             Assert.Equal(new[] { "5222:0005,0000" }, map.Writes);
         }
 
-        [Fact]
-        public void PropertyFormShowsTheWarningBitInTheWarningRow()
+        private static ListView ShowProperties(PropertyForm form, int lastRow)
         {
-            // Module 1 is an ИПТ with its warning bit set and its fire bit clear.
-            var map = new RegisterMap().SetByte(10000, 1, 2).Set(10408, 0x0002);
-            var form = new PropertyForm(1, map, 1);
             form.Show();
             var list = (ListView)form.Controls["listView1"];
             var watch = Stopwatch.StartNew();
-            while (list.Items[3].SubItems.Count < 2 && watch.ElapsedMilliseconds < 5000)
+            while (list.Items[lastRow].SubItems.Count < 2 && watch.ElapsedMilliseconds < 5000)
                 Application.DoEvents();
+            return list;
+        }
 
-            Assert.Equal(new[] { "Тип", "ИПТ" }, new[] { list.Items[0].Text, list.Items[0].SubItems[1].Text });
-            Assert.Equal(new[] { "Пожар", "Нет" }, new[] { list.Items[2].Text, list.Items[2].SubItems[1].Text });
-            Assert.Equal(new[] { "Внимание", "Да" }, new[] { list.Items[3].Text, list.Items[3].SubItems[1].Text });
-            form.DialogResult = DialogResult.Cancel;
-            form.Close();
+        [Fact]
+        public void PropertyFormShowsTheWarningBitInTheWarningRow()
+        {
+            // Module 1 is an ИПТ with its warning bit set and its fire bit clear; module 3 an МКВ2А
+            // with input 1 closed and input 2 open.
+            var map = new RegisterMap().SetByte(10000, 1, 2).Set(10408, 0x0002).SetByte(10000, 3, 14).Set(12638, 0x2100);
+            // The rows are written on the window's own thread, as .NET checks under a debugger.
+            Control.CheckForIllegalCrossThreadCalls = true;
+            try
+            {
+                var form = new PropertyForm(1, map, 1);
+                var list = ShowProperties(form, 3);
+
+                Assert.Equal(new[] { "Тип", "ИПТ" }, new[] { list.Items[0].Text, list.Items[0].SubItems[1].Text });
+                Assert.Equal(new[] { "Пожар", "Нет" }, new[] { list.Items[2].Text, list.Items[2].SubItems[1].Text });
+                Assert.Equal(new[] { "Внимание", "Да" }, new[] { list.Items[3].Text, list.Items[3].SubItems[1].Text });
+                form.DialogResult = DialogResult.Cancel;
+                form.Close();
+
+                var mkv2a = new PropertyForm(1, map, 3);
+                list = ShowProperties(mkv2a, 6);
+                Assert.Equal(new[] { "Задвиж закр", "Задвиж откр" }, new[] { list.Items[5].SubItems[1].Text, list.Items[6].SubItems[1].Text });
+                mkv2a.DialogResult = DialogResult.Cancel;
+                mkv2a.Close();
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
+        }
+
+        [Fact]
+        public void PropertyFormOfAModuleThatDoesNotAnswerOpensAndLogsWhy()
+        {
+            var map = new RegisterMap();
+            map.Failures[10000] = new TimeoutException();
+            var opening = Task.Run(() => new OneMa(1, map, 1, true));
+            Assert.True(opening.Wait(5000));
+            Assert.Null(opening.Result._ControlType);
+
+            var lines = new LogLines();
+            var logger = Logger.MainLogger;
+            Logger.MainLogger = new LoggerConfiguration().WriteTo.Sink(lines).CreateLogger();
+            try
+            {
+                var form = new PropertyForm(1, map, 1);
+                form.Show();
+                var watch = Stopwatch.StartNew();
+                while (!lines.Messages.Contains("Опрос свойств МА 2 остановлен") && watch.ElapsedMilliseconds < 5000)
+                    Application.DoEvents();
+                Assert.Contains("Опрос свойств МА 2 остановлен", lines.Messages);
+                form.DialogResult = DialogResult.Cancel;
+                form.Close();
+            }
+            finally
+            {
+                Logger.MainLogger = logger;
+            }
         }
     }
 }

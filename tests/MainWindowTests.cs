@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Common;
 using ControlLines;
+using KL_second.MA;
 using KL_second.Main_Window;
 using Xunit;
 
@@ -70,6 +71,12 @@ namespace KL_second.Tests
                 window.ReleMenuItem_Click(null, EventArgs.Empty);
                 Assert.Equal(new[] { "5222:0547,0000", "5222:0546,0000", "5222:055A,0000" }, map.Writes);
             }
+
+            // "On" sent twice leaves the lamp on.
+            var commands = new MaCommands();
+            commands.ChangeDiodCommand(1, map, 4, Color.Red, true);
+            commands.ChangeDiodCommand(1, map, 4, Color.Red, true);
+            Assert.True(commands.GetDiodsState(4).RedDiod);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Linq;
 using Common;
 using Modbus.Device;
 using Serilog;
+using Serilog.Events;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -57,6 +58,20 @@ namespace KL_second.Tests
         public void WriteMultipleRegisters(byte slaveAddress, ushort startAddress, ushort[] data)
         {
             Writes.Add(startAddress + ":" + string.Join(",", data.Select(d => d.ToString("X4"))));
+        }
+    }
+
+    /// <summary>
+    /// Log sink for the tests: keeps each rendered message.
+    /// </summary>
+    internal class LogLines : Serilog.Core.ILogEventSink
+    {
+        public readonly List<string> Messages = new List<string>();
+
+        public void Emit(LogEvent logEvent)
+        {
+            lock (Messages)
+                Messages.Add(logEvent.RenderMessage());
         }
     }
 }

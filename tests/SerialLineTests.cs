@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Ports;
 using System.Threading;
+using System.Threading.Tasks;
 using Common;
 using Xunit;
 
@@ -51,6 +52,14 @@ namespace KL_second.Tests
                 Assert.True(kl._isFire);
                 Assert.False(kl._isLocked);
                 Assert.Equal(24.0, kl.Voltage24);
+
+                // A range up to the top address 255 ends too, with every address asked once.
+                var cts = new CancellationTokenSource();
+                var search = Task.Run(() => CommonFunctions.FindAllKL(new RegisterMap(), 250, 255, cts.Token));
+                bool ended = search.Wait(5000);
+                cts.Cancel();
+                Assert.True(ended);
+                Assert.Equal(6, search.Result.Count);
             }
             finally
             {

@@ -76,15 +76,15 @@ namespace Common
             var arr = new ushort[1];
             var kls = new List<ControlLines.ControlLine>();
 
-            byte i;
+            int i;
             for (i = from; i < to + 1; i++)
             {
                 try
                 {
                     if (ct.IsCancellationRequested)
                         return new List<ControlLines.ControlLine>() { };
-                    arr = mb.ReadHoldingRegisters(i, 976, 1);
-                    kls.Add(new ControlLines.ControlLine(i, (byte)arr[0]));
+                    arr = mb.ReadHoldingRegisters((byte)i, 976, 1);
+                    kls.Add(new ControlLines.ControlLine((byte)i, (byte)arr[0]));
                 }
                 catch { }
             }

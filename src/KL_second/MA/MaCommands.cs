@@ -26,17 +26,16 @@ namespace KL_second.MA
             for (int i = 0; i < 32; i++) _onDiods.Add(0);
         }
 
-        private void ChangeDiodState(Color color, int addressMa)
+        private void ChangeDiodState(Color color, int addressMa, bool on)
         {
             // итак, задача - найти нужный регистр, где сохраняется состояние диодов. после этого нужно найти
             // нужный бит в нём. для этого разделим адрес ма на 8 и запишем результат - это номер регистра. 
-            // далее возьмём остаток от деления на 8, умножим на два или на два + 1 (в зависимости от цвета диода) и инвертируем бит.
+            // далее возьмём остаток от деления на 8, умножим на два или на два + 1 (в зависимости от цвета диода) и установим или сбросим бит.
             int index = addressMa / 8;
-            // Example: module 10 is register 1, red bit 4, yellow bit 5. The bit is flipped rather
-            // than set, so it tracks the lamp only while calls for a colour alternate between on
-            // and off. An address of 256 or more throws from the list indexer.
+            // Example: module 10 is register 1, red bit 4, yellow bit 5. The bit is set for on and
+            // cleared for off. An address of 256 or more throws from the list indexer.
             int shift = color == Color.Yellow ? addressMa % 8 * 2 + 1 : addressMa % 8 * 2;
-            _onDiods[index] = (ushort) (_onDiods[index] ^ 1 << shift);
+            _onDiods[index] = (ushort) (on ? _onDiods[index] | 1 << shift : _onDiods[index] & ~(1 << shift));
         }
 
         public Diods GetDiodsState(int addressMa)
@@ -83,7 +82,7 @@ namespace KL_second.MA
 
                 // Runs only after the write returned without throwing, so a failed send leaves the
                 // stored state unchanged.
-                ChangeDiodState(color, addressMa);
+                ChangeDiodState(color, addressMa, on);
             }
             catch
             {

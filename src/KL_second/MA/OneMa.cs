@@ -25,11 +25,11 @@ namespace KL_second.MA
             _mb = mb;
             _maAddress = maAddress;
 
-            // Retries until the type is read, so if the controller never answers, this loop never
-            // ends and blocks the calling thread. Without readType, _controlType stays null, and
-            // the in/out getters that use it return null.
+            // Tries the type read up to three times; if the controller never answers, _controlType
+            // stays null. Without readType, _controlType stays null too, and the in/out getters
+            // that use it return null.
             if (readType)
-                while (_controlType == null)
+                for (int attempt = 0; attempt < 3 && _controlType == null; attempt++)
                     _controlType = GetType();
         }
 
@@ -464,16 +464,17 @@ namespace KL_second.MA
         public InOutElement GetInElementStateMkv2a()
         {
             // вот тут еще интереснее. регистров вообще нет, поэтому нужно подгонять адрес и проверять, что хотят, 1 или 2 старший или 1 или 2 младший
-            var index = (ushort) (_maAddress / 4);
+            var index = (ushort) (_maAddress / 2);
 
             try
             {
                 Logger.MainLogger.Information($"Обращение к регистру {12637 + index} (вход)");
                 ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) (12637 + index), 1);
-                // Four modules per register: module 5 reads register 12638, half-bytes 1 and 2.
+                // Two modules per register, two half-bytes each: module 5 reads register 12639,
+                // half-bytes 2 and 3.
                 return new InOutElement(_controlType._GetType,
-                    Common.Bytes.GetHalfByte(s[0], _maAddress % 4),
-                    Common.Bytes.GetHalfByte(s[0], _maAddress % 4 + 1), 0, 0, false);
+                    Common.Bytes.GetHalfByte(s[0], _maAddress % 2 * 2),
+                    Common.Bytes.GetHalfByte(s[0], _maAddress % 2 * 2 + 1), 0, 0, false);
             }
             catch
             {

@@ -74,7 +74,7 @@ namespace KL_second.View
                 using (_cts = new CancellationTokenSource())
                 {
                     // The await resumes on the UI thread after the polling task finishes, either
-                    // through cancellation or through the swallowed exception in DoUpdate.
+                    // through cancellation or through the logged exception in DoUpdate.
                     await Calc(_cts.Token);
                 }
                 _cts = null;
@@ -86,8 +86,8 @@ namespace KL_second.View
         #region DoUpdate
         /// <summary>
         /// Polls the device until cancellation. Each pass picks one layout by the exact device type
-        /// string and refreshes its rows. Any exception ends the loop silently, and the form stays
-        /// open with the last shown values.
+        /// string and refreshes its rows. Any exception ends the loop and is logged, and the form
+        /// stays open with the last shown values.
         /// </summary>
         void DoUpdate(CancellationToken ct)
         {
@@ -99,9 +99,10 @@ namespace KL_second.View
                     // current pass, including its one-second sleep, to finish.
                     if (ct.IsCancellationRequested)
                     {
-                        // On cancellation the form closes itself from inside the loop, then the
-                        // loop exits.
-                        Close();
+                        // On cancellation the form closes itself on the UI thread, unless its
+                        // window is already gone, then the loop exits.
+                        if (IsHandleCreated)
+                            BeginInvoke((Action)Close);
                         break;
                     }
 
@@ -187,8 +188,10 @@ namespace KL_second.View
                     }
                 }
             }
-            catch
-            { }
+            catch (Exception ex)
+            {
+                Common.Logger.MainLogger.Error(ex, $"Опрос свойств МА {maAddress + 1} остановлен");
+            }
         }
         #endregion
 
@@ -643,6 +646,12 @@ namespace KL_second.View
         /// </summary>
         private void AddRow(ListViewItem row, int position)
         {
+            // DoUpdate runs on a thread-pool thread, so the row is written on the UI thread.
+            if (InvokeRequired)
+            {
+                Invoke((Action)(() => AddRow(row, position)));
+                return;
+            }
             try
             {
                 // A row is replaced only when its value text has changed. This keeps the list from
