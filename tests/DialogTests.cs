@@ -4,9 +4,9 @@ using System.Diagnostics;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Common;
-using Serilog;
 using KL_second.MA;
 using KL_second.View;
+using Serilog;
 using Xunit;
 
 namespace KL_second.Tests
