@@ -17,11 +17,21 @@ namespace KL_second.Tests
         public void ChangeAddressFormSendsTheNewAddressAndCloses()
         {
             var map = new RegisterMap();
+            map.Failures[5222] = new TimeoutException();
             var form = new ChangeAddressForm(1, map, 4, new MaCommands(), new List<int> { 4 }, null);
             form.Show();
+            var ok = (Button)form.Controls["OkChangeButton"];
             form.Controls["newAddressTextBox"].Text = "10";
-            ((Button)form.Controls["OkChangeButton"]).PerformClick();
+            // A command that fails, and then bad text after a valid address, each keep the form open.
+            Assert.Equal(1, MessageBoxes.ClosedWhile(ok.PerformClick));
+            Assert.False(form.IsDisposed);
+            form.Controls["newAddressTextBox"].Text = "abc";
+            Assert.Equal(1, MessageBoxes.ClosedWhile(ok.PerformClick));
+            Assert.False(form.IsDisposed);
 
+            map.Failures.Clear();
+            form.Controls["newAddressTextBox"].Text = "10";
+            ok.PerformClick();
             Assert.Equal(new[] { "5222:0580,0A00" }, map.Writes);
             Assert.True(form.IsDisposed);
         }
@@ -40,6 +50,12 @@ namespace KL_second.Tests
             ((ComboBox)form.Controls["comboBox1"]).SelectedIndex = 1;
             ((Button)form.Controls["button1"]).PerformClick();
             Assert.Equal(new[] { "5222:0005,0000" }, map.Writes);
+
+            map.Failures[5222] = new TimeoutException();
+            var failing = new SendCommandForm(1, map);
+            failing.Show();
+            ((ComboBox)failing.Controls["comboBox1"]).SelectedIndex = 1;
+            Assert.Equal(1, MessageBoxes.ClosedWhile(((Button)failing.Controls["button1"]).PerformClick));
         }
 
         private static ListView ShowProperties(PropertyForm form, int lastRow)

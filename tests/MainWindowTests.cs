@@ -70,6 +70,13 @@ namespace KL_second.Tests
                 window.releTextBox.Text = "90";
                 window.ReleMenuItem_Click(null, EventArgs.Empty);
                 Assert.Equal(new[] { "5222:0547,0000", "5222:0546,0000", "5222:055A,0000" }, map.Writes);
+
+                // A lamp command that is not answered is told to the user, and the lamp stays off.
+                map.Failures[5222] = new TimeoutException();
+                Assert.Equal(1, MessageBoxes.ClosedWhile(() => window.YellowDiodMenuItem_Click(null, EventArgs.Empty)));
+                window.PrepareModuleMenu(4);
+                Assert.False(window.yellowDiodMenuItem.Checked);
+                map.Failures.Clear();
             }
 
             // "On" sent twice leaves the lamp on.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows.Forms;
 using Common;
 using Modbus.Device;
 using Serilog;
@@ -13,7 +14,8 @@ namespace KL_second.Tests
 {
     /// <summary>
     /// In-memory master for the tests: serves a register map (absent registers read 0), records
-    /// every write, and throws the given exception for a read that touches a failing register.
+    /// every write, and throws the given exception for a read that touches a failing register or
+    /// a write that starts at one.
     /// </summary>
     internal class RegisterMap : IModbusSerialMaster
     {
@@ -57,6 +59,8 @@ namespace KL_second.Tests
 
         public void WriteMultipleRegisters(byte slaveAddress, ushort startAddress, ushort[] data)
         {
+            if (Failures.TryGetValue(startAddress, out var failure))
+                throw failure;
             Writes.Add(startAddress + ":" + string.Join(",", data.Select(d => d.ToString("X4"))));
         }
     }
@@ -72,6 +76,31 @@ namespace KL_second.Tests
         {
             lock (Messages)
                 Messages.Add(logEvent.RenderMessage());
+        }
+    }
+
+    internal static class MessageBoxes
+    {
+        /// <summary>
+        /// Runs the action on the UI thread, closes every message box that it opens and returns how
+        /// many it opened.
+        /// </summary>
+        public static int ClosedWhile(Action action)
+        {
+            var before = Application.OpenForms.Cast<Form>().ToList();
+            var boxes = new HashSet<Form>();
+            using (var timer = new Timer { Interval = 50 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in Application.OpenForms.Cast<Form>().Except(before).ToList())
+                        if (boxes.Add(box))
+                            box.Close();
+                };
+                timer.Start();
+                action();
+            }
+            return boxes.Count;
         }
     }
 }

@@ -8,8 +8,8 @@ namespace KL_second.MA
 {
     /// <summary>
     /// Builds commands that are all written to holding register 5222 and keeps a local copy of lamp
-    /// states. Every public method swallows exceptions, so callers cannot tell whether a write
-    /// reached the device.
+    /// states. Every public method catches the exceptions of its write and returns false for
+    /// them, true once the write was answered.
     /// </summary>
     public class MaCommands
     {
@@ -53,7 +53,7 @@ namespace KL_second.MA
         /// <summary>
         /// Off uses the code one below the on code, for example yellow lamp 71 on and 70 off. The
         /// module address goes out as addressMa + 1. Convert.ToByte throws for 255 and above, and
-        /// the public callers swallow that.
+        /// the public callers return false for that.
         /// </summary>
         private void ChooseAndPlayCommand(byte klAddress, IModbusSerialMaster mb, int addressMa,
             bool condition, byte commandCode)
@@ -71,7 +71,7 @@ namespace KL_second.MA
                 Convert.ToByte(++addressMa), commandCode, 0, 0));
         }
 
-        public void ChangeDiodCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, Color color, bool on)
+        public bool ChangeDiodCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, Color color, bool on)
         {
             try
             {
@@ -83,13 +83,15 @@ namespace KL_second.MA
                 // Runs only after the write returned without throwing, so a failed send leaves the
                 // stored state unchanged.
                 ChangeDiodState(color, addressMa, on);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeAddressCommand(byte klAddress, IModbusSerialMaster mb, int previousAddress, int newAddress)
+        public bool ChangeAddressCommand(byte klAddress, IModbusSerialMaster mb, int previousAddress, int newAddress)
         {
             try
             {
@@ -97,166 +99,196 @@ namespace KL_second.MA
                 // to 9 sends 5, 128, 10, 0.
                 mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(Convert.ToByte(++previousAddress), 128,
                     Convert.ToByte(++newAddress), 0));
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeIoCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
+        public bool ChangeIoCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
         {
             try
             {
                 ChooseAndPlayCommand(klAddress, mb, addressMa, on, 65);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeNeCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
+        public bool ChangeNeCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
         {
             try
             {
                 ChooseAndPlayCommand(klAddress, mb, addressMa, on, 67);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeTestCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
+        public bool ChangeTestCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
         {
             try
             {
                 ChooseAndPlayCommand(klAddress, mb, addressMa, on, 73);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeLeftCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
+        public bool ChangeLeftCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
         {
             try
             {
                 ChooseAndPlayCommand(klAddress, mb, addressMa, on, 75);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeRightCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
+        public bool ChangeRightCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, bool on)
         {
             try
             {
                 ChooseAndPlayCommand(klAddress, mb, addressMa, on, 77);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeLo1Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
+        public bool ChangeLo1Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
         {
             try
             {
                 PlayCommand(klAddress, mb, addressMa, 96);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeLo2Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
+        public bool ChangeLo2Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
         {
             try
             {
                 PlayCommand(klAddress, mb, addressMa, 97);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeLo3Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
+        public bool ChangeLo3Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
         {
             try
             {
                 PlayCommand(klAddress, mb, addressMa, 98);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeLo4Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
+        public bool ChangeLo4Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
         {
             try
             {
                 PlayCommand(klAddress, mb, addressMa, 99);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeLo5Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
+        public bool ChangeLo5Command(byte klAddress, IModbusSerialMaster mb, int addressMa)
         {
             try
             {
                 PlayCommand(klAddress, mb, addressMa, 100);
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ResetKl(byte klAddress, IModbusSerialMaster mb)
+        public bool ResetKl(byte klAddress, IModbusSerialMaster mb)
         {
             try
             {
                 // Address byte 0 is never produced by the module commands, which send addressMa +
                 // 1. Only the controller-level commands here and below use it.
                 mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(0, 1, 0, 0));
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ResetLs(byte klAddress, IModbusSerialMaster mb)
+        public bool ResetLs(byte klAddress, IModbusSerialMaster mb)
         {
             try
             {
                 mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(0, 2, 0, 0));
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void SendKlCommand(byte klAddress, IModbusSerialMaster mb, byte code)
+        public bool SendKlCommand(byte klAddress, IModbusSerialMaster mb, byte code)
         {
             try
             {
                 mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(0, code, 0, 0));
+                return true;
             }
             catch
             {
+                return false;
             }
         }
 
-        public void ChangeRele(byte klAddress, IModbusSerialMaster mb, int addressMa, byte commandCode)
+        public bool ChangeRele(byte klAddress, IModbusSerialMaster mb, int addressMa, byte commandCode)
         {
             try
             {
                 mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(Convert.ToByte(++addressMa), commandCode,
                     0, 0));
+                return true;
             }
             catch
             {
+                return false;
             }
         }
     }

@@ -452,12 +452,21 @@ namespace KL_second.Main_Window
         #region Команды КЛ
         private void ResetKlButton_Click(object sender, EventArgs e)
         {
-            _maCommands.ResetKl(_kl._address, _mb);
+            ReportIfNotSent(_maCommands.ResetKl(_kl._address, _mb));
         }
 
         private void ResetLsButton_Click(object sender, EventArgs e)
         {
-            _maCommands.ResetLs(_kl._address, _mb);
+            ReportIfNotSent(_maCommands.ResetLs(_kl._address, _mb));
+        }
+
+        /// <summary>
+        /// A command whose write failed is told to the user.
+        /// </summary>
+        private void ReportIfNotSent(bool sent)
+        {
+            if (!sent)
+                MessageBox.Show(this, "Нет связи с КЛ", "Команда не выполнена");
         }
 
         private void KlCommandButton_Click(object sender, EventArgs e)
@@ -467,16 +476,16 @@ namespace KL_second.Main_Window
         #endregion
 
         #region Меню МА
-        private ToolStripMenuItem OnOffItem(string text, Action<byte, IModbusSerialMaster, int, bool> command)
+        private ToolStripMenuItem OnOffItem(string text, Func<byte, IModbusSerialMaster, int, bool, bool> command)
         {
             return new ToolStripMenuItem(text, null,
-                new ToolStripMenuItem("Вкл", null, (s, e) => command(_kl._address, _mb, _menuMaAddress, true)),
-                new ToolStripMenuItem("Выкл", null, (s, e) => command(_kl._address, _mb, _menuMaAddress, false)));
+                new ToolStripMenuItem("Вкл", null, (s, e) => ReportIfNotSent(command(_kl._address, _mb, _menuMaAddress, true))),
+                new ToolStripMenuItem("Выкл", null, (s, e) => ReportIfNotSent(command(_kl._address, _mb, _menuMaAddress, false))));
         }
 
-        private ToolStripMenuItem LoItem(string text, Action<byte, IModbusSerialMaster, int> command)
+        private ToolStripMenuItem LoItem(string text, Func<byte, IModbusSerialMaster, int, bool> command)
         {
-            return new ToolStripMenuItem(text, null, (s, e) => command(_kl._address, _mb, _menuMaAddress));
+            return new ToolStripMenuItem(text, null, (s, e) => ReportIfNotSent(command(_kl._address, _mb, _menuMaAddress)));
         }
 
         private void CreateModuleMenu()
@@ -543,12 +552,12 @@ namespace KL_second.Main_Window
 
         internal void RedDiodMenuItem_Click(object sender, EventArgs e)
         {
-            _maCommands.ChangeDiodCommand(_kl._address, _mb, _menuMaAddress, Color.Red, !redDiodMenuItem.Checked);
+            ReportIfNotSent(_maCommands.ChangeDiodCommand(_kl._address, _mb, _menuMaAddress, Color.Red, !redDiodMenuItem.Checked));
         }
 
         internal void YellowDiodMenuItem_Click(object sender, EventArgs e)
         {
-            _maCommands.ChangeDiodCommand(_kl._address, _mb, _menuMaAddress, Color.Yellow, !yellowDiodMenuItem.Checked);
+            ReportIfNotSent(_maCommands.ChangeDiodCommand(_kl._address, _mb, _menuMaAddress, Color.Yellow, !yellowDiodMenuItem.Checked));
         }
 
         internal void ReleMenuItem_Click(object sender, EventArgs e)
@@ -558,7 +567,7 @@ namespace KL_second.Main_Window
                 MessageBox.Show(this, "Код реле - число от 0 до 255", "Реле");
                 return;
             }
-            _maCommands.ChangeRele(_kl._address, _mb, _menuMaAddress, code);
+            ReportIfNotSent(_maCommands.ChangeRele(_kl._address, _mb, _menuMaAddress, code));
         }
         #endregion
     }

@@ -73,12 +73,16 @@ namespace KL_second.View
         {
             try
             {
-                // Empty or non-numeric text, out-of-range numbers and command failures all reach
-                // the same catch.
+                // Empty or non-numeric text and out-of-range numbers reach the catch; a command that
+                // fails is reported apart. Either way the form stays open.
                 NewAddress = Convert.ToInt32(newAddressTextBox.Text);
-                _maCommands.ChangeAddressCommand(_klAddress, _mb, _previousAddress, _newAddress);
+                if (!_maCommands.ChangeAddressCommand(_klAddress, _mb, _previousAddress, _newAddress))
+                {
+                    MessageBox.Show("Нет связи с КЛ");
+                    return;
+                }
             }
-            catch { MessageBox.Show("Адрес введен некорректно"); }
+            catch { MessageBox.Show("Адрес введен некорректно"); return; }
             if (_newAddress != -1)
                 Close();
         }

@@ -21,51 +21,54 @@ namespace KL_second.View
         {
             // Combo items and command codes are not in the same order: index 0 sends 3, index 1
             // sends 5, index 2 sends 4. Reordering the combo list changes which command goes out.
+            bool sent = true;
             switch (comboBox1.SelectedIndex)
             {
                 case 0:
-                    new MaCommands().SendKlCommand(klAddress, mb, 3);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 3);
                     break;
                 
                 case 1:
-                    new MaCommands().SendKlCommand(klAddress, mb, 5);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 5);
                     break;
 
                 case 2:
-                    new MaCommands().SendKlCommand(klAddress, mb, 4);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 4);
                     break;
 
                 case 3:
-                    new MaCommands().SendKlCommand(klAddress, mb, 6);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 6);
                     break;
 
                 case 4:
-                    new MaCommands().SendKlCommand(klAddress, mb, 7);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 7);
                     break;
 
                 case 5:
-                    new MaCommands().SendKlCommand(klAddress, mb, 11);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 11);
                     break;
 
                 case 6:
-                    new MaCommands().SendKlCommand(klAddress, mb, 8);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 8);
                     break;
 
                 case 7:
-                    new MaCommands().SendKlCommand(klAddress, mb, 12);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 12);
                     break;
 
                 case 8:
-                    new MaCommands().SendKlCommand(klAddress, mb, 9);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 9);
                     break;
 
                 case 9:
-                    new MaCommands().SendKlCommand(klAddress, mb, 13);
+                    sent = new MaCommands().SendKlCommand(klAddress, mb, 13);
                     break;
             }
 
             // With nothing selected (index -1) no command is sent, but the form still closes.
-            // SendKlCommand swallows send failures, so no error reaches the user.
+            // A failed send is told to the user before it closes.
+            if (!sent)
+                MessageBox.Show(this, "Нет связи с КЛ", "Команда не выполнена");
             Close();
         }
 
