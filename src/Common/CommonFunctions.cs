@@ -83,7 +83,7 @@ namespace Common
                 {
                     if (ct.IsCancellationRequested)
                         return new List<ControlLines.ControlLine>() { };
-                    arr = mb.ReadHoldingRegisters((byte)i, 976, 1);
+                    arr = mb.ReadHoldingRegisters((byte)i, (ushort)Klregs.TYPE, 1);
                     kls.Add(new ControlLines.ControlLine((byte)i, (byte)arr[0]));
                 }
                 catch { }

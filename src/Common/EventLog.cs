@@ -47,8 +47,8 @@ namespace Common
             {
                 try
                 {
-                    Logger.MainLogger.Information($"Обращение к регистру {0} (количество событий)");
-                    var response = _mb.ReadHoldingRegisters(_addr, 0, 1);
+                    Logger.MainLogger.Information($"Обращение к регистру {(int)Logregs.COUNTOFEVENTS} (количество событий)");
+                    var response = _mb.ReadHoldingRegisters(_addr, (ushort)Logregs.COUNTOFEVENTS, 1);
                     countOfEvents = response[0];
                     countOfAllEvents += countOfEvents;
                     
@@ -83,10 +83,10 @@ namespace Common
                 ushort[] response;
                 try
                 {
-                    Logger.MainLogger.Information($"Обращение к регистру {1} (события)");
+                    Logger.MainLogger.Information($"Обращение к регистру {(int)Logregs.EVENTS} (события)");
                     // Each event occupies two registers starting at register 1. For example, 3
                     // events read registers 1 to 6.
-                    response = _mb.ReadHoldingRegisters(_addr, 1, (ushort)countOfRegs);
+                    response = _mb.ReadHoldingRegisters(_addr, (ushort)Logregs.EVENTS, (ushort)countOfRegs);
                     Logger.WriteRegistersToLog(response);
                 }
                 catch (TimeoutException)

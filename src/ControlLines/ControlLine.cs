@@ -91,7 +91,7 @@ namespace ControlLines
             {
                 // Reads one block of 21 registers starting at 976. The indexes below are offsets
                 // into this block, so changing the start or count shifts every field.
-                var holdingRegister = mb.ReadHoldingRegisters(address, 976, 21);
+                var holdingRegister = mb.ReadHoldingRegisters(address, (ushort)Klregs.TYPE, 21);
                 // Only the low byte of registers 0 and 1 is used, and the high byte is dropped.
                 _type = (byte)(holdingRegister[0] & 0b0000000011111111); // тип блок-а
                 _versionPO = (byte)(holdingRegister[1] & 0b0000000011111111);
@@ -152,7 +152,7 @@ namespace ControlLines
 
                 // A second, separate read of 4 registers at 997. If this read throws, the fields
                 // from the first block are already updated and stay that way.
-                holdingRegister = mb.ReadHoldingRegisters(address, 997, 4);
+                holdingRegister = mb.ReadHoldingRegisters(address, (ushort)Klregs.MODBUS, 4);
                 _reqModBus = holdingRegister[0];
                 // Stored in tenths, so a raw 125 becomes 12.5.
                 _resistance_ls = holdingRegister[1] / 10.0;

@@ -41,7 +41,7 @@ namespace IO
         {
             try
             {
-                List<byte> states = Bytes.GetHalfBytes(mb.ReadHoldingRegisters(KLaddress, 12071, 63));
+                List<byte> states = Bytes.GetHalfBytes(mb.ReadHoldingRegisters(KLaddress, (ushort)IonistersRegs.STATE, 63));
                 // A new list is assigned only after the read succeeds. On a failed read, the
                 // previous list, or null before the first success, remains.
                 _State = new List<IonistersState>();
@@ -70,10 +70,10 @@ namespace IO
         {
             try
             {
-                List<ushort> states = mb.ReadHoldingRegisters(KLaddress, 10784, 125).ToList();
+                List<ushort> states = mb.ReadHoldingRegisters(KLaddress, (ushort)IonistersRegs.VOLTAGE1, 125).ToList();
                 // If the second read throws, _Voltage is not replaced, even though the first read
                 // succeeded.
-                states.AddRange(mb.ReadHoldingRegisters(KLaddress, 10909, 125).ToList());
+                states.AddRange(mb.ReadHoldingRegisters(KLaddress, (ushort)IonistersRegs.VOLTAGE2, 125).ToList());
                 
                 _Voltage = new List<double>();
                 foreach (var state in states)

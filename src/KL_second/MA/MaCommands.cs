@@ -58,7 +58,7 @@ namespace KL_second.MA
         private void ChooseAndPlayCommand(byte klAddress, IModbusSerialMaster mb, int addressMa,
             bool condition, byte commandCode)
         {
-            mb.WriteMultipleRegisters(klAddress, 5222, condition
+            mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, condition
                 ? Bytes.FourBytesToCommand(Convert.ToByte(++addressMa),
                     commandCode, 0, 0)
                 : Bytes.FourBytesToCommand(Convert.ToByte(++addressMa),
@@ -67,7 +67,7 @@ namespace KL_second.MA
 
         private void PlayCommand(byte klAddress, IModbusSerialMaster mb, int addressMa, byte commandCode)
         {
-            mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(
+            mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, Bytes.FourBytesToCommand(
                 Convert.ToByte(++addressMa), commandCode, 0, 0));
         }
 
@@ -97,7 +97,7 @@ namespace KL_second.MA
             {
                 // Both addresses are sent one higher, as in every module command: moving module 4
                 // to 9 sends 5, 128, 10, 0.
-                mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(Convert.ToByte(++previousAddress), 128,
+                mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, Bytes.FourBytesToCommand(Convert.ToByte(++previousAddress), 128,
                     Convert.ToByte(++newAddress), 0));
                 return true;
             }
@@ -243,7 +243,7 @@ namespace KL_second.MA
             {
                 // Address byte 0 is never produced by the module commands, which send addressMa +
                 // 1. Only the controller-level commands here and below use it.
-                mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(0, 1, 0, 0));
+                mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, Bytes.FourBytesToCommand(0, 1, 0, 0));
                 return true;
             }
             catch
@@ -256,7 +256,7 @@ namespace KL_second.MA
         {
             try
             {
-                mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(0, 2, 0, 0));
+                mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, Bytes.FourBytesToCommand(0, 2, 0, 0));
                 return true;
             }
             catch
@@ -269,7 +269,7 @@ namespace KL_second.MA
         {
             try
             {
-                mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(0, code, 0, 0));
+                mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, Bytes.FourBytesToCommand(0, code, 0, 0));
                 return true;
             }
             catch
@@ -282,7 +282,7 @@ namespace KL_second.MA
         {
             try
             {
-                mb.WriteMultipleRegisters(klAddress, 5222, Bytes.FourBytesToCommand(Convert.ToByte(++addressMa), commandCode,
+                mb.WriteMultipleRegisters(klAddress, (ushort) Maregs.COMMANDS, Bytes.FourBytesToCommand(Convert.ToByte(++addressMa), commandCode,
                     0, 0));
                 return true;
             }

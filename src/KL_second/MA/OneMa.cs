@@ -41,10 +41,10 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {10000 + i} (тип)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.TYPE + i} (тип)");
                 // Two modules per register, one byte each: module 5 reads register 10002, byte 1.
                 return new ControlType(
-                    Common.Bytes.GetByte(_mb.ReadHoldingRegisters(_klAddress, (ushort) (10000 + i), 1)[0], 
+                    Common.Bytes.GetByte(_mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.TYPE + i), 1)[0], 
                     _maAddress % 2));
             }
             catch
@@ -61,11 +61,11 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {10126 + i} (версия)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.VERSION_PO + i} (версия)");
                 // Module 7 reads register 10129, high byte, and module 6 reads the low byte of the
                 // same register.
                 return Common.Bytes.GetByteFromUshort(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (10126 + i), 1)[0],
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.VERSION_PO + i), 1)[0],
                     _maAddress % 2 == 1 ? Bit.HIGHT : Bit.LOW);
             }
             catch
@@ -81,8 +81,8 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12008 + index} (ключи)");
-                ushort[] keys = _mb.ReadHoldingRegisters(_klAddress, (ushort) (12008 + index), 1);
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.KEYS + index} (ключи)");
+                ushort[] keys = _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.KEYS + index), 1);
                 // Four modules per register, four bits each, split into two 2-bit fields: module 6
                 // reads register 12009, bits 8–9 and 10–11.
                 return new Key(Common.Bytes.GetTwoBits(keys[0], _maAddress % 4 * 4),
@@ -101,9 +101,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {10376 + index} (пожар)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.IS_FIRE + index} (пожар)");
                 // One bit per module, 16 per register: module 20 is register 10377, bit 4.
-                return Common.Bytes.GetBit(_mb.ReadHoldingRegisters(_klAddress, (ushort) (10376 + index), 1)[0],
+                return Common.Bytes.GetBit(_mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.IS_FIRE + index), 1)[0],
                     _maAddress % 16);
             }
             catch
@@ -119,7 +119,7 @@ namespace KL_second.MA
             try
             {
                 // Same one-bit layout as the fire flags, table starting at 10408.
-                return Common.Bytes.GetBit(_mb.ReadHoldingRegisters(_klAddress, (ushort) (10408 + index), 1)[0],
+                return Common.Bytes.GetBit(_mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.WARNING + index), 1)[0],
                     _maAddress % 16);
             }
             catch
@@ -135,11 +135,11 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12071 + index} (состояние ионистров)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)IonistersRegs.STATE + index} (состояние ионистров)");
                 // Four modules per register, one half-byte each: module 6 reads register 12072,
                 // half-byte 2. The heating-element and connection tables use the same layout.
                 return new IonistersState(Common.Bytes.GetHalfByte(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (12071 + index), 1)[0], _maAddress % 4));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) IonistersRegs.STATE + index), 1)[0], _maAddress % 4));
             }
             catch
             {
@@ -153,7 +153,7 @@ namespace KL_second.MA
 
             try
             {
-                ushort[] states = _mb.ReadHoldingRegisters(_klAddress, (ushort) (12762 + index), 1);
+                ushort[] states = _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.MKO_STATE + index), 1);
                 // One register per module, with no packing: four 2-bit fields from the low bits
                 // plus half-byte 2.
                 return new Mko(Common.Bytes.GetTwoBits(states[0], 0), Common.Bytes.GetTwoBits(states[0], 2),
@@ -174,7 +174,7 @@ namespace KL_second.MA
             {
                 // The raw value is divided by 51 and rounded to 2 places: raw 255 gives 5.0, raw
                 // 100 gives 1.96.
-                return Math.Round(_mb.ReadHoldingRegisters(_klAddress, (ushort) (10784 + index), 1)[0] / 51d, 2);
+                return Math.Round(_mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) IonistersRegs.VOLTAGE1 + index), 1)[0] / 51d, 2);
             }
             catch
             {
@@ -210,9 +210,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12134 + index} (НЭ)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.NE_STATE + index} (НЭ)");
                 return new HeatingElement(Common.Bytes.GetHalfByte(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (12134 + index), 1)[0], _maAddress % 4));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.NE_STATE + index), 1)[0], _maAddress % 4));
             }
             catch
             {
@@ -266,7 +266,7 @@ namespace KL_second.MA
             {
                 // The raw byte is returned without scaling.
                 return Common.Bytes.GetByte(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (13137 + index), 1)[0],
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.SMOKE + index), 1)[0],
                     _maAddress % 2);
             }
             catch
@@ -281,11 +281,11 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {13012 + index} (задымленность)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.LO_VOLTAGE + index} (задымленность)");
                 // Computed as raw × 29.76 / 256 to one decimal: raw 128 gives 14.88, shown as
                 // 14.9.
                 return Math.Round(Common.Bytes.GetByte(
-                                 _mb.ReadHoldingRegisters(_klAddress, (ushort) (13012 + index), 1)[0],
+                                 _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.LO_VOLTAGE + index), 1)[0],
                                  _maAddress % 2) * 29.76 / 256, 1);
             }
             catch
@@ -303,7 +303,7 @@ namespace KL_second.MA
                 // Computed as raw × 3300 / 12852 to one decimal: raw 100 gives 25.677, shown as
                 // 25.7. GetSredniyTok uses the same scale on its own table.
                 return Math.Round(Common.Bytes.GetByte(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (10439 + index), 1)[0],
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.TOK_OTVETA + index), 1)[0],
                     _maAddress % 2) * 3.3 * 1000 / 12852, 1);
             }
             catch
@@ -319,7 +319,7 @@ namespace KL_second.MA
             try
             {
                 return Math.Round(Common.Bytes.GetByte(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (10564 + index), 1)[0],
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.SREDNIY_TOK + index), 1)[0],
                     _maAddress % 2) * 3.3 * 1000 / 12852, 1);
             }
             catch
@@ -334,9 +334,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {10689 + index} (состояние связи)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.YA_CONNECTION + index} (состояние связи)");
                 return new Connection(Common.Bytes.GetHalfByte(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (10689 + index), 1)[0], _maAddress % 4));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.YA_CONNECTION + index), 1)[0], _maAddress % 4));
             }
             catch
             {
@@ -351,11 +351,11 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12355 + index} (сенсор)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.SENSOR_STATE + index} (сенсор)");
                 // Eight modules per register, two bits each: module 11 reads register 12356, bits
                 // 6–7. The IPR button, UDP case and UDP button tables use the same layout.
                 return new Sensor(Common.Bytes.GetTwoBits(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (12355 + index), 1)[0], it));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.SENSOR_STATE + index), 1)[0], it));
             }
             catch
             {
@@ -369,9 +369,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {5125 + index} (блокировка)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.BLOCKING + index} (блокировка)");
                 // Same one-bit layout as GetFire(), table starting at 5125.
-                return Common.Bytes.GetBit(_mb.ReadHoldingRegisters(_klAddress, (ushort) (5125 + index), 1)[0],
+                return Common.Bytes.GetBit(_mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.BLOCKING + index), 1)[0],
                     _maAddress % 16);
             }
             catch
@@ -386,9 +386,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12259 + index} (кнопка ИПР)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.IPR_BUTTON + index} (кнопка ИПР)");
                 return new IprButtonState(Common.Bytes.GetTwoBits(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (12259 + index), 1)[0], _maAddress % 8 * 2));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.IPR_BUTTON + index), 1)[0], _maAddress % 8 * 2));
             }
             catch
             {
@@ -402,9 +402,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12291 + index} (состояние крышки)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.UDP_СASE_STATE + index} (состояние крышки)");
                 return new UdpCaseState(Common.Bytes.GetTwoBits(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (12291 + index), 1)[0], _maAddress % 8 * 2));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.UDP_СASE_STATE + index), 1)[0], _maAddress % 8 * 2));
             }
             catch
             {
@@ -418,9 +418,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12323 + index} (состояние кнопки УДП)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.UDP_BUTTON + index} (состояние кнопки УДП)");
                 return new UdpButtonState(Common.Bytes.GetTwoBits(
-                    _mb.ReadHoldingRegisters(_klAddress, (ushort) (12323 + index), 1)[0], _maAddress % 8 * 2));
+                    _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.UDP_BUTTON + index), 1)[0], _maAddress % 8 * 2));
             }
             catch
             {
@@ -438,8 +438,8 @@ namespace KL_second.MA
                 // for inputs, 11758 for outputs) and the flag passed on.
                 if (isIn)
                 {
-                    Logger.MainLogger.Information($"Обращение к регистру {11508 + index} (вход)");
-                    ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) (11508 + index), 1);
+                    Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.INSTATE1 + index} (вход)");
+                    ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.INSTATE1 + index), 1);
                     // _controlType is null when the object was built with readType false. The
                     // dereference then throws, and the method returns null.
                     return new InOutElement(_controlType._GetType,
@@ -448,8 +448,8 @@ namespace KL_second.MA
                 }
                 else
                 {
-                    Logger.MainLogger.Information($"Обращение к регистру {11758 + index} (выход)");
-                    ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) (11758 + index), 1);
+                    Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.OUT_STATE_1 + index} (выход)");
+                    ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.OUT_STATE_1 + index), 1);
                     return new InOutElement(_controlType._GetType,
                         Common.Bytes.GetHalfByte(s[0], 0), Common.Bytes.GetHalfByte(s[0], 1),
                         Common.Bytes.GetHalfByte(s[0], 2), Common.Bytes.GetHalfByte(s[0], 3), false);
@@ -468,8 +468,8 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12637 + index} (вход)");
-                ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) (12637 + index), 1);
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.IN_MKV2A + index} (вход)");
+                ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.IN_MKV2A + index), 1);
                 // Two modules per register, two half-bytes each: module 5 reads register 12639,
                 // half-bytes 2 and 3.
                 return new InOutElement(_controlType._GetType,
@@ -488,9 +488,9 @@ namespace KL_second.MA
 
             try
             {
-                Logger.MainLogger.Information($"Обращение к регистру {12387 + index} (вход)");
+                Logger.MainLogger.Information($"Обращение к регистру {(ushort)Maregs.IN_OUT_MKV2R2 + index} (вход)");
                 // One register per module with four half-bytes, as in GetInOutElementState().
-                ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) (12387 + index), 1);
+                ushort[] s = _mb.ReadHoldingRegisters(_klAddress, (ushort) ((int) Maregs.IN_OUT_MKV2R2 + index), 1);
                 return new InOutElement(_controlType._GetType,
                     Common.Bytes.GetHalfByte(s[0], 0), Common.Bytes.GetHalfByte(s[0], 1),
                     Common.Bytes.GetHalfByte(s[0], 2), Common.Bytes.GetHalfByte(s[0], 3), false);
