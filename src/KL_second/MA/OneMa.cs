@@ -30,10 +30,10 @@ namespace KL_second.MA
             // that use it return null.
             if (readType)
                 for (int attempt = 0; attempt < 3 && _controlType == null; attempt++)
-                    _controlType = GetType();
+                    _controlType = GetControlType();
         }
 
-        private ControlType GetType()
+        private ControlType GetControlType()
         {
             // из-за того, что регистры прыгают от адреса к адресу, хотя по факту идут последовательно через байт,
             // нужно подогнать адрес.

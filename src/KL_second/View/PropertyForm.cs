@@ -260,9 +260,9 @@ namespace KL_second.View
         #region AddIsWarning
         private void AddIsWarning(int position)
         {
-            var fire = _oneMa.GetWarningState();
+            var warning = _oneMa.GetWarningState();
             // The warning table at 10408, read like the fire flags.
-            var row = CreateRow("Внимание", Common.Fire.ToStr(fire, "Да", "Нет"), Common.Fire.GetColor(fire, true));
+            var row = CreateRow("Внимание", Common.Fire.ToStr(warning, "Да", "Нет"), Common.Fire.GetColor(warning, true));
             AddRow(row, position);
         }
         #endregion
@@ -270,10 +270,10 @@ namespace KL_second.View
         #region AddIsBlocking
         private void AddIsBlocking(int position)
         {
-            var isyBlocking = _oneMa.GetBlocking();
+            var isBlocking = _oneMa.GetBlocking();
             // The text arguments are given in the order "Нет", "Да", the reverse of the fire rows,
             // and the colour flag is false. A set flag therefore reads "Нет" here.
-            var row = CreateRow("Блокировка", Common.Fire.ToStr(isyBlocking, "Нет", "Да"), Common.Fire.GetColor(isyBlocking, false));
+            var row = CreateRow("Блокировка", Common.Fire.ToStr(isBlocking, "Нет", "Да"), Common.Fire.GetColor(isBlocking, false));
             AddRow(row, position);
         }
         #endregion
@@ -364,14 +364,14 @@ namespace KL_second.View
         private void AddKeys(int position1, int position2)
         {
             var key = _oneMa.GetKeys();
-            var rowState = key != null ? CreateRow("Левый изолятор", key.Left, key.StateLeftColor) : 
+            var rowLeft = key != null ? CreateRow("Левый изолятор", key.Left, key.StateLeftColor) : 
                                         CreateRow("Левый изолятор", "Не определено", Color.Purple);
 
-            var rowCharge = key != null ? CreateRow("Правый изолятор", key.Right, key.StateRightColor) :
+            var rowRight = key != null ? CreateRow("Правый изолятор", key.Right, key.StateRightColor) :
                                         CreateRow("Правый изолятор", "Не определено", Color.Purple);
 
-            AddRow(rowState, position1);
-            AddRow(rowCharge, position2);
+            AddRow(rowLeft, position1);
+            AddRow(rowRight, position2);
         }
         #endregion
 
@@ -431,8 +431,8 @@ namespace KL_second.View
         {
             // The threshold result is tested against null instead of HasValue, so a null result
             // shows "Не определено".
-            var tempeartureTreshold = _oneMa.GetThresholdTemperature(Common.Maregs.THRESHOLD_TEMPERATURE);
-            var row = tempeartureTreshold != null ? CreateRow("Пороговая температура", tempeartureTreshold.ToString()) :
+            var temperatureThreshold = _oneMa.GetThresholdTemperature(Common.Maregs.THRESHOLD_TEMPERATURE);
+            var row = temperatureThreshold != null ? CreateRow("Пороговая температура", temperatureThreshold.ToString()) :
                                             CreateRow("Пороговая температура", "Не определено");
             AddRow(row, position);
         }
@@ -457,13 +457,13 @@ namespace KL_second.View
             // come from different polls.
             var state = _oneMa.GetInOutElementState(true);
 
-            var rowState1 = CreateRow("Состояние входа 1", state != null ? state.State1 : "Не определено",
+            var rowIn1 = CreateRow("Состояние входа 1", state != null ? state.State1 : "Не определено",
                 state != null ? state.StateColor1 : Color.Purple);
-            var rowCharge1 = CreateRow("Состояние входа 2", state != null ? state.State2 : "Не определено",
+            var rowIn2 = CreateRow("Состояние входа 2", state != null ? state.State2 : "Не определено",
                 state != null ? state.StateColor2 : Color.Purple);
 
-            AddRow(rowState1, position1);
-            AddRow(rowCharge1, position2);
+            AddRow(rowIn1, position1);
+            AddRow(rowIn2, position2);
         }
         #endregion
 
@@ -473,13 +473,13 @@ namespace KL_second.View
             // This device has its own input-state reader instead of GetInOutElementState.
             var state = _oneMa.GetInElementStateMkv2a();
 
-            var rowState1 = CreateRow("Состояние входа 1", state != null ? state.State1 : "Не определено",
+            var rowIn1 = CreateRow("Состояние входа 1", state != null ? state.State1 : "Не определено",
                 state != null ? state.StateColor1 : Color.Purple);
-            var rowCharge1 = CreateRow("Состояние входа 2", state != null ? state.State2 : "Не определено",
+            var rowIn2 = CreateRow("Состояние входа 2", state != null ? state.State2 : "Не определено",
                 state != null ? state.StateColor2 : Color.Purple);
 
-            AddRow(rowState1, position1);
-            AddRow(rowCharge1, position2);
+            AddRow(rowIn1, position1);
+            AddRow(rowIn2, position2);
         }
         #endregion
 
@@ -489,13 +489,13 @@ namespace KL_second.View
             var state = _oneMa.GetInOutElementState(true);
 
             // This reads State3/State4 of the input state, which are shown as inputs 3 and 4.
-            var rowState3 = CreateRow("Состояние входа 3", state != null ? state.State3 : "Не определено",
+            var rowIn3 = CreateRow("Состояние входа 3", state != null ? state.State3 : "Не определено",
                 state != null ? state.StateColor3 : Color.Purple);
-            var rowCharge3 = CreateRow("Состояние входа 4", state != null ? state.State4 : "Не определено",
+            var rowIn4 = CreateRow("Состояние входа 4", state != null ? state.State4 : "Не определено",
                 state != null ? state.StateColor4 : Color.Purple);
 
-            AddRow(rowState3, position1);
-            AddRow(rowCharge3, position2);
+            AddRow(rowIn3, position1);
+            AddRow(rowIn4, position2);
         }
         #endregion
 
@@ -506,19 +506,19 @@ namespace KL_second.View
             // inputs and State3/State4 as outputs.
             var state = _oneMa.GetInOutElementStateMkv2r2();
 
-            var rowState1 = CreateRow("Состояние входа 1", state != null ? state.State1 : "Не определено",
+            var rowIn1 = CreateRow("Состояние входа 1", state != null ? state.State1 : "Не определено",
                 state != null ? state.StateColor1 : Color.Purple);
-            var rowCharge1 = CreateRow("Состояние входа 2", state != null ? state.State2 : "Не определено",
+            var rowIn2 = CreateRow("Состояние входа 2", state != null ? state.State2 : "Не определено",
                 state != null ? state.StateColor2 : Color.Purple);
-            var rowState2 = CreateRow("Состояние выхода 1", state != null ? state.State3 : "Не определено",
+            var rowOut1 = CreateRow("Состояние выхода 1", state != null ? state.State3 : "Не определено",
                 state != null ? state.StateColor3 : Color.Purple);
-            var rowCharge2 = CreateRow("Состояние выхода 2", state != null ? state.State4 : "Не определено",
+            var rowOut2 = CreateRow("Состояние выхода 2", state != null ? state.State4 : "Не определено",
                 state != null ? state.StateColor4 : Color.Purple);
 
-            AddRow(rowState1, position1);
-            AddRow(rowCharge1, position2);
-            AddRow(rowState2, position3);
-            AddRow(rowCharge2, position4);
+            AddRow(rowIn1, position1);
+            AddRow(rowIn2, position2);
+            AddRow(rowOut1, position3);
+            AddRow(rowOut2, position4);
         }
         #endregion
 
@@ -527,13 +527,13 @@ namespace KL_second.View
         {
             var state = _oneMa.GetInOutElementState(false);
 
-            var rowState1 = CreateRow("Состояние выхода 1", state != null ? state.State1 : "Не определено",
+            var rowOut1 = CreateRow("Состояние выхода 1", state != null ? state.State1 : "Не определено",
                 state != null ? state.StateColor1 : Color.Purple);
-            var rowCharge1 = CreateRow("Состояние выхода 2", state != null ? state.State2 : "Не определено",
+            var rowOut2 = CreateRow("Состояние выхода 2", state != null ? state.State2 : "Не определено",
                 state != null ? state.StateColor2 : Color.Purple);
 
-            AddRow(rowState1, position1);
-            AddRow(rowCharge1, position2);
+            AddRow(rowOut1, position1);
+            AddRow(rowOut2, position2);
         }
         #endregion
 
@@ -542,13 +542,13 @@ namespace KL_second.View
         {
             var state = _oneMa.GetInOutElementState(false);
 
-            var rowState3 = CreateRow("Состояние выхода 3", state != null ? state.State3 : "Не определено",
+            var rowOut3 = CreateRow("Состояние выхода 3", state != null ? state.State3 : "Не определено",
                 state != null ? state.StateColor3 : Color.Purple);
-            var rowCharge3 = CreateRow("Состояние выхода 4", state != null ? state.State4 : "Не определено",
+            var rowOut4 = CreateRow("Состояние выхода 4", state != null ? state.State4 : "Не определено",
                 state != null ? state.StateColor4 : Color.Purple);
 
-            AddRow(rowState3, position1);
-            AddRow(rowCharge3, position2);
+            AddRow(rowOut3, position1);
+            AddRow(rowOut4, position2);
         }
         #endregion
 
@@ -572,10 +572,10 @@ namespace KL_second.View
         private void AddIprButtonState(int position)
         {
             var state = _oneMa.GetIprButtonState();
-            var state2 = state != null ? state.State : "Не определено";
-            var state3 = state != null ? state.StateColor : Color.Purple;
+            var stateText = state != null ? state.State : "Не определено";
+            var stateColor = state != null ? state.StateColor : Color.Purple;
 
-            var row = CreateRow("Состояние кнопки", state2, state3);
+            var row = CreateRow("Состояние кнопки", stateText, stateColor);
             AddRow(row, position);
         }
         #endregion
@@ -619,10 +619,10 @@ namespace KL_second.View
         private void AddUdpCaseState(int position)
         {
             var state = _oneMa.GetUdpCaseState();
-            var state2 = state != null ? state.State : "Не определено";
-            var state3 = state != null ? state.StateColor : Color.Purple;
+            var stateText = state != null ? state.State : "Не определено";
+            var stateColor = state != null ? state.StateColor : Color.Purple;
 
-            var row = CreateRow("Состояние крышки", state2, state3);
+            var row = CreateRow("Состояние крышки", stateText, stateColor);
             AddRow(row, position);
         }
         #endregion
@@ -631,10 +631,10 @@ namespace KL_second.View
         private void AddUdpButtonState(int position)
         {
             var state = _oneMa.GetUdpButtonState();
-            var state2 = state != null ? state.State : "Не определено";
-            var state3 = state != null ? state.StateColor : Color.Purple;
+            var stateText = state != null ? state.State : "Не определено";
+            var stateColor = state != null ? state.StateColor : Color.Purple;
 
-            var row = CreateRow("Состояние кнопки", state2, state3);
+            var row = CreateRow("Состояние кнопки", stateText, stateColor);
             AddRow(row, position);
         }
         #endregion
