@@ -112,7 +112,7 @@ namespace Common
         /// </summary>
         public static ushort[] FourBytesToCommand(byte addressMa, byte code, byte param1, byte param2)
         {
-            ushort[] command = new ushort[]
+            return new ushort[]
             {
                 (ushort)(
                     addressMa << 8 | code //Адрес МА и код команды
@@ -121,7 +121,6 @@ namespace Common
                     param1 << 8 | param2 //Параметр команды
                 )
             };
-            return command;
         }
     }
 }

@@ -256,8 +256,7 @@ namespace MA
             Error err = errAndResult.err;
             if (err == Error.NOERR)
             {
-                List<byte> maState = GetBytes(errAndResult.maState);
-                VersionPo = maState;
+                VersionPo = GetBytes(errAndResult.maState);
             }
             return errAndResult.err;
         }
@@ -443,8 +442,7 @@ namespace MA
             Error err = errAndResult.err;
             if (err == Error.NOERR)
             {
-                List<byte> maState = GetBytes(errAndResult.maState);
-                Smoke = maState;
+                Smoke = GetBytes(errAndResult.maState);
             }
             return errAndResult.err;
         }

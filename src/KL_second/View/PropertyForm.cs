@@ -35,9 +35,7 @@ namespace KL_second.View
             // The polling loop runs on a thread-pool thread, so the one-second sleeps in the Show
             // methods do not freeze the window. If the token is already cancelled before the task
             // starts, DoUpdate never runs.
-            var task = Task.Run(() => DoUpdate(ct), ct);
-
-            return task;
+            return Task.Run(() => DoUpdate(ct), ct);
         }
         #endregion
 
